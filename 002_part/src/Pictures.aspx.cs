@@ -491,10 +491,11 @@ public partial class Pictures : System.Web.UI.Page
             string created_by = "'WEB'";
 
             // Read file to mem
+            Fileupload_Picture.PostedFile.InputStream.Position = 0;
             byte[] file = ReadStreamToByteArray(Fileupload_Picture.PostedFile.InputStream);
 
             // Read file yo measure size
-            using (System.Drawing.Image img = System.Drawing.Image.FromStream(Fileupload_Picture.PostedFile.InputStream))
+            using (System.Drawing.Image img = System.Drawing.Image.FromStream(new MemoryStream(file)))
             {
                 width = img.Width.ToString();
                 height = img.Height.ToString();
