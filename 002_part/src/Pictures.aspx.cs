@@ -435,7 +435,7 @@ public partial class Pictures : System.Web.UI.Page
         if (!response.FileOK)
         {
             // Show error page with reason
-            Response.Redirect("Error.aspx?text=" + response.ErrorText);
+            Response.Redirect("Error.aspx?text=" + HttpUtility.UrlEncode(response.ErrorText));
             return false;
         }
 
