@@ -9,7 +9,7 @@ public class SiteTests
 {
     static readonly string SiteUrl = (Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080") + "/";
     static readonly string MailFolder = Path.Combine(AppContext.BaseDirectory, "../../../../002_part/src/Config/Mail");
-    static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAMAAAACCAYAAACddGYaAAAABGdBTUEAALGPC/xhBQAAAAFzUkdCAK7OHOkAAAAgY0hSTQAAeiYAAICEAAD6AAAAgOgAAHUwAADqYAAAOpgAABdwnLpRPAAAABNJREFUCJljdGva8p8BCpgYkAAAOWoCf4NxrpIAAAAASUVORK5CYII=");
+    static readonly byte[] Png = CheckFileTests.Png;
 
     // One user's session: a cookie jar, and posts that carry the page's hidden fields as the browser does
     class Browser
@@ -18,7 +18,7 @@ public class SiteTests
 
         public string Get(string page) => client.GetStringAsync(page).Result;
 
-        public HttpResponseMessage Post(string page, string[] fields, byte[] file = null, string fileName = null, string range = null)
+        public HttpResponseMessage Post(string page, string[] fields, byte[] file = null, string fileName = null, long? rangeFrom = null)
         {
             var all = Regex.Matches(Get(page), "<input type=\"hidden\" name=\"(__\\w+)\" id=\"__\\w+\" value=\"([^\"]*)\"")
                 .Select(m => KeyValuePair.Create(m.Groups[1].Value, m.Groups[2].Value)).ToList();
@@ -35,7 +35,7 @@ public class SiteTests
                 form.Add(new ByteArrayContent(file), "Fileupload_Picture", fileName);
                 request.Content = form;
             }
-            if (range != null) request.Headers.Range = new RangeHeaderValue(long.Parse(range), null);
+            if (rangeFrom != null) request.Headers.Range = new RangeHeaderValue(rangeFrom, null);
             return client.Send(request);
         }
 
@@ -65,8 +65,8 @@ public class SiteTests
 
     static string[] Mails() => Directory.Exists(MailFolder) ? Directory.GetFiles(MailFolder) : new string[0];
 
-    static string[] ListedPictures(Browser browser) =>
-        Regex.Matches(browser.Get("Pictures.aspx"), @"DownloadFile\('(\d+)', '([^']*)'\)").Select(m => m.Groups[1].Value + " " + m.Groups[2].Value).ToArray();
+    static (string Id, string Name)[] ListedPictures(Browser browser) =>
+        Regex.Matches(browser.Get("Pictures.aspx"), @"DownloadFile\('(\d+)', '([^']*)'\)").Select(m => (m.Groups[1].Value, m.Groups[2].Value)).ToArray();
 
     [Fact]
     public void StartPageStoresSessionAndRefusesEmptyField()
@@ -134,11 +134,11 @@ public class SiteTests
         string first = Guid.NewGuid().ToString("N") + ".png", second = Guid.NewGuid().ToString("N") + ".png";
         browser.Post("Pictures.aspx", new[] { "TextBox_Comment", "Første", "Button_Upload", "Upload" }, Png, first);
         browser.Post("Pictures.aspx", new[] { "TextBox_Comment", "Anden", "Button_Upload", "Upload" }, Png, second);
-        string[] listed = ListedPictures(browser);
-        Assert.EndsWith(" " + second, listed[0]);
-        Assert.EndsWith(" " + first, listed[1]);
-        Assert.Equal("2\t149\t3\t2\tAnden", Sql("SELECT tank_seq_no, LENGTH(picture), width, height, comments FROM opc_tank_picture WHERE pic_seq_no = " + listed[0].Split(' ')[0]));
-        Assert.DoesNotContain(ListedPictures(LoggedIn("1", "1")), picture => picture.EndsWith(second));
+        var listed = ListedPictures(browser);
+        Assert.Equal(second, listed[0].Name);
+        Assert.Equal(first, listed[1].Name);
+        Assert.Equal("2\t149\t3\t2\tAnden", Sql("SELECT tank_seq_no, LENGTH(picture), width, height, comments FROM opc_tank_picture WHERE pic_seq_no = " + listed[0].Id));
+        Assert.DoesNotContain(ListedPictures(LoggedIn("1", "1")), picture => picture.Name == second);
 
         var refused = browser.Post("Pictures.aspx", new[] { "TextBox_Comment", "", "Button_Upload", "Upload" }, new byte[] { 104, 101, 106 }, "note.txt");
         Assert.Equal(HttpStatusCode.Found, refused.StatusCode);
@@ -152,13 +152,13 @@ public class SiteTests
         var browser = LoggedIn("2", "2");
         string name = Guid.NewGuid().ToString("N") + ".png";
         browser.Post("Pictures.aspx", new[] { "TextBox_Comment", "", "Button_Upload", "Upload" }, Png, name);
-        string[] picture = ListedPictures(browser)[0].Split(' ');
-        Assert.Equal(name, picture[1]);
-        string[] download = { "HiddenField_pic_seq_no", picture[0], "HiddenField_file_name", name, "Button_DownloadFile", "Hent" };
+        var picture = ListedPictures(browser)[0];
+        Assert.Equal(name, picture.Name);
+        string[] download = { "HiddenField_pic_seq_no", picture.Id, "HiddenField_file_name", name, "Button_DownloadFile", "Hent" };
         var response = browser.Post("Pictures.aspx", download);
         Assert.Equal("attachment; filename=" + name, response.Content.Headers.ContentDisposition.ToString());
         Assert.Equal(Png, response.Content.ReadAsByteArrayAsync().Result);
-        response = browser.Post("Pictures.aspx", download, range: "100");
+        response = browser.Post("Pictures.aspx", download, rangeFrom: 100);
         Assert.Equal(HttpStatusCode.PartialContent, response.StatusCode);
         Assert.Equal(Png.Skip(100), response.Content.ReadAsByteArrayAsync().Result);
     }
