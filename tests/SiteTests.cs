@@ -66,7 +66,7 @@ public class SiteTests
     static string[] Mails() => Directory.Exists(MailFolder) ? Directory.GetFiles(MailFolder) : new string[0];
 
     static (string Id, string Name)[] ListedPictures(Browser browser) =>
-        Regex.Matches(browser.Get("Pictures.aspx"), @"DownloadFile\('(\d+)', '([^']*)'\)").Select(m => (m.Groups[1].Value, m.Groups[2].Value)).ToArray();
+        Regex.Matches(browser.Get("Pictures.aspx"), @"DownloadFile\('(\d+)', '([^']*)'\)").Select(m => (m.Groups[1].Value, Regex.Unescape(WebUtility.HtmlDecode(m.Groups[2].Value)))).ToArray();
 
     [Fact]
     public void StartPageStoresSessionAndRefusesEmptyField()
@@ -131,12 +131,13 @@ public class SiteTests
     public void UploadStoresPictureAndListsNewestFirstAndRefusesOtherFiles()
     {
         var browser = LoggedIn("2", "2");
-        string first = Guid.NewGuid().ToString("N") + ".png", second = Guid.NewGuid().ToString("N") + ".png";
-        browser.Post("Pictures.aspx", new[] { "TextBox_Comment", "Første", "Button_Upload", "Upload" }, Png, first);
+        string first = Guid.NewGuid().ToString("N") + " & Co's.png", second = Guid.NewGuid().ToString("N") + ".png";
+        browser.Post("Pictures.aspx", new[] { "TextBox_Comment", "Tom & Jerry", "Button_Upload", "Upload" }, Png, first);
         browser.Post("Pictures.aspx", new[] { "TextBox_Comment", "Anden", "Button_Upload", "Upload" }, Png, second);
         var listed = ListedPictures(browser);
         Assert.Equal(second, listed[0].Name);
         Assert.Equal(first, listed[1].Name);
+        Assert.Contains(">Tom &amp; Jerry<", browser.Get("Pictures.aspx"));
         Assert.Equal("2\t149\t3\t2\tAnden", Sql("SELECT tank_seq_no, LENGTH(picture), width, height, comments FROM opc_tank_picture WHERE pic_seq_no = " + listed[0].Id));
         Assert.DoesNotContain(ListedPictures(LoggedIn("1", "1")), picture => picture.Name == second);
 

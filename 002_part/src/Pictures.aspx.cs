@@ -371,16 +371,16 @@ public partial class Pictures : System.Web.UI.Page
                 + "\" style=\"cursor:pointer;\" onmouseover=\"OnMouseOver(this)\" onmouseout=\"OnMouseOut(this, '" 
                 + cssClass + "')\" onclick=\"DownloadFile('" 
                     + pic_seq_no + "', '" 
-                    + name 
+                    + HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(name)) 
                     + "')\">" 
             + "<div class=\"recordCell\" style=\"width:80px;\">"
                 + date 
             + "</div>"
             + "<div class=\"recordCell\" style=\"width:200px; overflow:hidden; \">"
-                + name 
+                + HttpUtility.HtmlEncode(name) 
             + "</div>"
             + "<div class=\"recordCell\" style=\"width:520px;\">"
-                + comment 
+                + HttpUtility.HtmlEncode(comment) 
             + "</div>"
             + "<br style=\"clear:both;\" />"
             + "</div>";
