@@ -237,7 +237,7 @@ public partial class Pictures : System.Web.UI.Page
                     // And it will try to convert it to long, which will sucess fully do 
                     // because digit 234 will convert to 234 long data type.
                     // Use long for large file support
-                    startPos = Int64.Parse(Request.Headers["Range"].Replace("bytes=", "").Replace("-", ""));
+                    startPos = Int64.Parse(Request.Headers["Range"].Replace("bytes=", "").Split('-')[0]);
                 }
 
                 // If start position is not equal to zero, it means we need to seek the offset
