@@ -533,7 +533,7 @@ public partial class Pictures : System.Web.UI.Page
         }
         catch (Exception e)
         {
-            return false;
+            throw new ArgumentException("Error in Insert_opc_tank_picture_Record: " + e.Message);
         }
     }
 
