@@ -419,12 +419,12 @@ public partial class Message : System.Web.UI.Page, ICallbackEventHandler
         // Split comma separated list of receivers
         string[] toArr = to.Split(',');
 
-        bool noError = false;
+        bool noError = true;
 
         // Loop through emails and send mail to each email
         for (int i = 0; i < toArr.Length; i++)
         {
-            noError = SendMail(from, toArr[i], subject, body);
+            noError = SendMail(from, toArr[i], subject, body) && noError;
         }
 
         return noError;
