@@ -3,7 +3,7 @@
 # serves it with fastcgi-mono-server4 behind nginx on 127.0.0.1 and prints the address to open.
 set -euo pipefail
 root=$(cd "$(dirname "$0")/.." && pwd)
-site=$root/002_part/src
+site=$root/Septic
 run=$root/.run
 port=${SITE_PORT:-8080}
 fastcgi_port=${FASTCGI_PORT:-9000}
@@ -20,7 +20,7 @@ fi
 mariadb-admin ping >/dev/null 2>&1 || service mariadb start
 mariadb < "$root/db/septic.sql"
 
-dotnet build "$root/Septic.csproj" -nologo -v q
+dotnet build "$site/Septic.csproj" -nologo -v q
 
 mkdir -p "$run"
 for pidfile in "$run/fastcgi.pid" "$run/nginx.pid"; do

@@ -8,7 +8,7 @@ using Xunit;
 public class SiteTests
 {
     static readonly string SiteUrl = (Environment.GetEnvironmentVariable("SITE_URL") ?? "http://127.0.0.1:8080") + "/";
-    static readonly string MailFolder = Path.Combine(AppContext.BaseDirectory, "../../../../002_part/src/Config/Mail");
+    static readonly string MailFolder = Path.Combine(AppContext.BaseDirectory, "../../../../Septic/Config/Mail");
     static readonly byte[] Png = CheckFileTests.Png;
 
     // One user's session: a cookie jar, and posts that carry the page's hidden fields as the browser does
