@@ -482,9 +482,9 @@ public partial class Pictures : System.Web.UI.Page
 
             // Set values
             string tank_seq_no = Session["tank_seq_no"].ToString();
-            string file_name = "'" + Path.GetFileName(Fileupload_Picture.FileName).Replace("'", "''") + "'"; ;
-            string width = "0"; ;
-            string height = "0"; ;
+            string file_name = "'" + Path.GetFileName(Fileupload_Picture.FileName).Replace("'", "''") + "'";
+            string width = "0";
+            string height = "0";
             string pic_date = "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "'";
             string comment = "'" + RemoveApostrophes(TextBox_Comment.Text) + "'";
             string created = "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm") + "'";
