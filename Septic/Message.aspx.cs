@@ -39,8 +39,6 @@ public partial class Message : System.Web.UI.Page, ICallbackEventHandler
     // Callback switch statement (Return value is received by JavaScript call back function)
     string ICallbackEventHandler.GetCallbackResult()
     {
-        string emailInfo = "Error in callback";
-
         // Test for error
         if (_eventArgument.StartsWith("GetCallBackTest:"))
         {
@@ -51,7 +49,7 @@ public partial class Message : System.Web.UI.Page, ICallbackEventHandler
             return GetReport(_eventArgument.Substring("GetReport:".Length));
         }
 
-        return emailInfo;
+        return "Error in callback";
     }
 
     // Test for and error in callback method. Works when request is send to web server (ws)
