@@ -174,7 +174,7 @@ public partial class Pictures : System.Web.UI.Page
         {
             if (Char.IsLetter(input[i]) || Char.IsNumber(input[i]) || Char.IsWhiteSpace(input[i]) || Char.IsPunctuation(input[i]))
             { 
-                if(input[i] != Char.Parse("'")) // Apostrophes cause errors when text is inserted in the data base, thus they are removed
+                if(input[i] != '\'') // Apostrophes cause errors when text is inserted in the data base, thus they are removed
                 {
                     result += input[i];
                 }
@@ -186,7 +186,7 @@ public partial class Pictures : System.Web.UI.Page
 
     private string RemoveApostrophes(string input)
     {
-        char quote = Char.Parse("'");
+        char quote = '\'';
         string result = "";
 
         for (int i = 0; i < input.Length; i++)
