@@ -20,7 +20,7 @@ fi
 mariadb-admin ping >/dev/null 2>&1 || service mariadb start
 mariadb < "$root/db/septic.sql"
 
-dotnet build "$site/Septic.csproj" -nologo -v q
+dotnet build "$root/Septic.csproj" -nologo -v q
 
 mkdir -p "$run"
 for pidfile in "$run/fastcgi.pid" "$run/nginx.pid"; do
